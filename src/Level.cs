@@ -968,7 +968,7 @@ namespace AlterEgo
 		}
 
 
-		public void LoadLevel(int levelNum, bool editor, bool restarted)
+		public void LoadLevel(int levelNum, bool editor = false, bool restarted = false)
 		{
 
 			String levelPath = "level" + levelNum + ".lvl";

@@ -1,0 +1,137 @@
+/*
+ * Runs the one AlterEgo game of this test process on a thread of its own (the GL context belongs
+ * to the thread that made it). Tests post their work to that thread, advance the game with
+ * RunOneFrame, feed it keys and touches through MonoGame's own input queues, and read or set the
+ * game's fields by reflection.
+ */
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO.IsolatedStorage;
+using System.Reflection;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AlterEgo.Tests
+{
+    public static class GameHost
+    {
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        static AlterEgo game;
+        static int touchId = 100;
+
+        static GameHost()
+        {
+            new Thread(() => { foreach (Action a in work.GetConsumingEnumerable()) a(); }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>Runs f on the game's thread, the game started first, and hands back its result.</summary>
+        public static T Run<T>(Func<AlterEgo, T> f)
+        {
+            T result = default;
+            Exception error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                work.Add(() =>
+                {
+                    try { result = f(game ??= Start()); }
+                    catch (Exception e) { error = e; }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (error != null) throw new Exception(error.Message, error);
+            return result;
+        }
+
+        public static void Run(Action<AlterEgo> a)
+        {
+            Run(g => { a(g); return 0; });
+        }
+
+        /// <summary>A new game from no save file, past its loading screen.</summary>
+        static AlterEgo Start()
+        {
+            IsolatedStorageFile store = IsolatedStorageFile.GetMachineStoreForAssembly();
+            if (store.FileExists("gamesave.sav"))
+                store.DeleteFile("gamesave.sav");
+            SetKeys();
+            AlterEgo started = new AlterEgo();
+            do
+                started.RunOneFrame();
+            while (started.Screen() != "MainMenuScreen");
+            return started;
+        }
+
+        public static T Get<T>(object o, string name)
+        {
+            FieldInfo f = o.GetType().GetField(name, Any);
+            return (T)f.GetValue(o);
+        }
+
+        public static void Set(object o, string name, object value)
+        {
+            FieldInfo f = o.GetType().GetField(name, Any);
+            f.SetValue(o, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value.ToString()) : value);
+        }
+
+        public static object Call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, Any).Invoke(o, args);
+        }
+
+        public static string Screen(this AlterEgo g)
+        {
+            return Get<object>(g, "currentScreen").ToString();
+        }
+
+        public static Level Level(this AlterEgo g)
+        {
+            return Get<Level>(g, "level");
+        }
+
+        public static void Frames(this AlterEgo g, int count)
+        {
+            for (int i = 0; i < count; i++)
+                g.RunOneFrame();
+        }
+
+        /// <summary>Holds down exactly these keys from now on.</summary>
+        public static void SetKeys(params Keys[] keys)
+        {
+            typeof(Keyboard).GetMethod("SetKeys", Any).Invoke(null, new object[] { new List<Keys>(keys) });
+        }
+
+        /// <summary>Presses the keys for one frame, then lets go and waits out the fade.</summary>
+        public static void Press(this AlterEgo g, params Keys[] keys)
+        {
+            SetKeys(keys);
+            g.Frames(1);
+            SetKeys();
+            g.Frames(12);
+        }
+
+        public static void Touch(TouchLocationState state, Vector2 position)
+        {
+            typeof(TouchPanel).GetMethod("AddEvent", Any, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) })
+                .Invoke(null, new object[] { touchId, state, position });
+        }
+
+        /// <summary>A finger down and up at one point: a Tap gesture; then waits out the fade.</summary>
+        public static void Tap(this AlterEgo g, float x, float y)
+        {
+            Touch(TouchLocationState.Pressed, new Vector2(x, y));
+            g.Frames(1);
+            Touch(TouchLocationState.Released, new Vector2(x, y));
+            touchId++;
+            g.Frames(12);
+        }
+    }
+}
