@@ -7,10 +7,12 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO.IsolatedStorage;
 using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using Xunit;
@@ -26,6 +28,12 @@ namespace AlterEgo.Tests
         static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
         static AlterEgo game;
         static int touchId = 100;
+
+        //what the start showed: its first screen, how long it stayed, and the main menu after it
+        public static string FirstScreen;
+        public static TimeSpan LoadingTime;
+        public static int StartLevel;
+        public static SoundState StartMusic;
 
         static GameHost()
         {
@@ -64,9 +72,14 @@ namespace AlterEgo.Tests
                 store.DeleteFile("gamesave.sav");
             SetKeys();
             AlterEgo started = new AlterEgo();
-            do
+            started.RunOneFrame();
+            FirstScreen = started.Screen();
+            Stopwatch clock = Stopwatch.StartNew();
+            while (started.Screen() != "MainMenuScreen")
                 started.RunOneFrame();
-            while (started.Screen() != "MainMenuScreen");
+            LoadingTime = clock.Elapsed;
+            StartLevel = started.Level().levelNumber;
+            StartMusic = started.Level().gameMusicInstance.State;
             return started;
         }
 
@@ -124,14 +137,24 @@ namespace AlterEgo.Tests
                 .Invoke(null, new object[] { touchId, state, position });
         }
 
-        /// <summary>A finger down and up at one point: a Tap gesture; then waits out the fade.</summary>
-        public static void Tap(this AlterEgo g, float x, float y)
+        /// <summary>A finger down and up at one point: a Tap gesture; then runs the frames after.</summary>
+        public static void Tap(this AlterEgo g, float x, float y, int framesAfter = 12)
         {
             Touch(TouchLocationState.Pressed, new Vector2(x, y));
             g.Frames(1);
             Touch(TouchLocationState.Released, new Vector2(x, y));
             touchId++;
-            g.Frames(12);
+            g.Frames(framesAfter);
+        }
+
+        /// <summary>Back to the main menu over level 0, no key held, no fade running.</summary>
+        public static void ToMainMenu(this AlterEgo g)
+        {
+            SetKeys();
+            Set(g, "currentScreen", "MainMenuScreen");
+            Set(g, "fadeCount", 0);
+            g.Level().LoadLevel(0);
+            g.Frames(2);
         }
     }
 }

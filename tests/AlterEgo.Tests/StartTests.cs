@@ -1,3 +1,5 @@
+using System;
+using Microsoft.Xna.Framework.Audio;
 using Xunit;
 
 namespace AlterEgo.Tests
@@ -5,13 +7,16 @@ namespace AlterEgo.Tests
     public class StartTests
     {
         [Fact]
-        public void StartLeavesLoadingForMainMenuAndStartGameOpensLevelSelect()
+        public void StartShowsLoadingThenMainMenuWhoseStartGameOpensLevelSelect()
         {
             GameHost.Run(g =>
             {
-                Assert.Equal("MainMenuScreen", g.Screen());
-                Assert.Equal(0, g.Level().levelNumber);
+                Assert.Equal("LoadingScreen", GameHost.FirstScreen);
+                Assert.True(GameHost.LoadingTime > TimeSpan.FromSeconds(2.5));
+                Assert.Equal(0, GameHost.StartLevel);
+                Assert.Equal(SoundState.Playing, GameHost.StartMusic);
 
+                g.ToMainMenu();
                 g.Tap(400, 200);
                 Assert.Equal("SelectLevelScreen", g.Screen());
             });
