@@ -575,7 +575,7 @@ namespace AlterEgo
 
             if (keyState.IsKeyDown(Keys.S) && preKeyState.IsKeyUp(Keys.S))
             {
-                curScreen.SaveAsJpeg(File.OpenWrite("ss"+elapsedTime.TotalSeconds.ToString() + ".jpg"),800,480);
+                using (Stream file = File.OpenWrite("ss"+elapsedTime.TotalSeconds.ToString() + ".jpg")) curScreen.SaveAsJpeg(file,800,480);
             }
         }
         
@@ -828,7 +828,7 @@ namespace AlterEgo
                 {
                     outroCount = 0;
 
-                    buttonsFXS.Add(new MenuButtonFX(mainMenu.GetButtonRectangle(position)));
+                    buttonsFXS.Add(new MenuButtonFX(selectLevelMenu.GetButtonRectangle(position)));
 
                     level.LoadLevel(levelNumber);
                     currentScreen = ScreenType.GameplayScreen;
@@ -963,7 +963,7 @@ namespace AlterEgo
 
 
                 CheckBox cb = settingsMenu.GetCheckBox(position);
-                if (cb.text != "null")
+                if (cb.text != null)
                 {
                     ButtonPressed();
                 }                
