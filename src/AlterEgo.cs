@@ -300,6 +300,8 @@ namespace AlterEgo
             mainMenu.AddButton(new MenuButton(new Vector2(400, 200), "Start Game", menuFont));            
             mainMenu.AddButton(new MenuButton(new Vector2(400, 270), "Help&Options", menuFont));
             mainMenu.AddButton(new MenuButton(new Vector2(400, 340), " Exit ", menuFont));
+            if (Guide.IsTrialMode)
+                mainMenu.AddButton(new MenuButton(new Vector2(400, 410), "Purchase Full Game", menuFont));
             mainMenu.AddImage(new MenuImage(new Vector2(400, 80), logo));
 
 
@@ -798,6 +800,7 @@ namespace AlterEgo
                 if (buttonText == "Buy Now")
                 {
                     SaveSettings(false);
+                    Guide.ShowMarketplace(PlayerIndex.One);
                     guidePaused = true;
                     guideTrial = true;
                 }

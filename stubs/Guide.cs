@@ -39,5 +39,10 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             return ((Task<int?>)result).Result;
         }
+
+        public static void ShowMarketplace(PlayerIndex player)
+        {
+            Console.WriteLine("The store is not here: the game stays in trial.");
+        }
     }
 }
