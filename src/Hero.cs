@@ -325,9 +325,9 @@ namespace AlterEgo
                     {
                         position = teleportPosition;
                         // The swap ends only when the block kinds 12 pixels below and above the
-                        // arrival point are not Null and those around the phantom are not
+                        // arrival point are not SolidBlock and those around the phantom are not
                         // PhantomBlock.
-                        if (level.GetBlockAtPos(position + new Vector2(0, 12)) != GameObject.GameObjectKind.Null && level.GetBlockAtPos(position + new Vector2(0, -12)) != GameObject.GameObjectKind.Null
+                        if (level.GetBlockAtPos(position + new Vector2(0, 12)) != GameObject.GameObjectKind.SolidBlock && level.GetBlockAtPos(position + new Vector2(0, -12)) != GameObject.GameObjectKind.SolidBlock
                             && level.GetBlockAtPos(phantomPosition + new Vector2(0, 12)) != GameObject.GameObjectKind.PhantomBlock && level.GetBlockAtPos(phantomPosition + new Vector2(0, -12)) != GameObject.GameObjectKind.PhantomBlock)
                         {
                             isTeleporting = false;
