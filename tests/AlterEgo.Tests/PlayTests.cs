@@ -98,6 +98,21 @@ namespace AlterEgo.Tests
         }
 
         [Fact]
+        public void AShippedLevelIsCompletedByKeys()
+        {
+            Play(2, l =>
+            {
+                Step(Keys.Right, 9);
+                Step(Keys.Space);
+                Step(Keys.Right, 8);
+                Frames(30);
+
+                Assert.False(l.hero.dead);
+                Assert.True(l.completed);
+            });
+        }
+
+        [Fact]
         public void SwapNeedsAPhantomAndDistanceThenTakesTheHeroToThePhantomSpot()
         {
             Empty(3, l =>
