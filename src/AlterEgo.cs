@@ -156,6 +156,8 @@ namespace AlterEgo
 
             IsMouseVisible = true;
             TouchPanel.EnabledGestures = GestureType.Tap;
+            TouchPanel.DisplayWidth = graphics.PreferredBackBufferWidth;
+            TouchPanel.DisplayHeight = graphics.PreferredBackBufferHeight;
 
             bloom = new BloomComponent(this);
             Components.Add(bloom);

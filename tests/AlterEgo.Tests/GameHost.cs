@@ -122,9 +122,13 @@ namespace AlterEgo.Tests
             typeof(Keyboard).GetMethod("SetKeys", Any).Invoke(null, new object[] { new List<Keys>(keys) });
         }
 
-        /// <summary>Presses the keys for one frame, then lets go and waits out the fade.</summary>
+        /// <summary>
+        /// Presses the keys for one frame (after one idle frame, so that the game has no time to
+        /// catch up on), then lets go and waits out the fade.
+        /// </summary>
         public static void Press(this AlterEgo g, params Keys[] keys)
         {
+            g.Frames(1);
             SetKeys(keys);
             g.Frames(1);
             SetKeys();
@@ -145,6 +149,24 @@ namespace AlterEgo.Tests
             Touch(TouchLocationState.Released, new Vector2(x, y));
             touchId++;
             g.Frames(framesAfter);
+        }
+
+        /// <summary>Whether the game asked to quit since the last look; the request is then dropped.</summary>
+        public static bool ExitRequested(this AlterEgo g)
+        {
+            object platform = typeof(Game).GetField("Platform", Any).GetValue(g);
+            bool requested = Get<int>(platform, "_isExiting") > 0;
+            Set(platform, "_isExiting", 0);
+            return requested;
+        }
+
+        /// <summary>From the main menu through Start Game to the level's button, with maxLevel at least n.</summary>
+        public static void PlayLevel(this AlterEgo g, int n)
+        {
+            g.ToMainMenu();
+            Set(g, "maxLevel", Math.Max(n, Get<int>(g, "maxLevel")));
+            g.Tap(400, 200);
+            g.Tap(-25 + 78 * ((n - 1) % 10 + 1), 100 + 80 * ((n - 1) / 10));
         }
 
         /// <summary>Back to the main menu over level 0, no key held, no fade running.</summary>
