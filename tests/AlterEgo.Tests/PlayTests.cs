@@ -88,13 +88,51 @@ namespace AlterEgo.Tests
             return (int)(position.X - 12) / 24;
         }
 
-        static void Put(Kind kind, int c, int r)
+        static GameObject Put(Kind kind, int c, int r)
         {
             GameObject.Layer layer = kind <= Kind.Water || kind >= Kind.PhantomBlock ? GameObject.Layer.Blocks
                 : kind.ToString().StartsWith("Enemy") ? GameObject.Layer.Enemys
                 : kind == Kind.DecorationLamp ? GameObject.Layer.Decorations : GameObject.Layer.Pixels;
             Vector2 position = layer == GameObject.Layer.Enemys ? Cell(c, r) - new Vector2(0, 12) : Cell(c, r);
-            level.AddBlock(new GameObject(0, position, kind, layer));
+            GameObject go = new GameObject(0, position, kind, layer);
+            level.AddBlock(go);
+            return go;
+        }
+
+        static bool Taken(GameObject pixel)
+        {
+            return pixel.dead_time >= 0;
+        }
+
+        [Fact]
+        public void KeysWalkSwapAndCollectThroughTheGameUntilTheLevelIsComplete()
+        {
+            GameHost.Run(g =>
+            {
+                g.PlayLevel(2);
+                Level l = g.Level();
+                float x = l.hero.position.X;
+                g.Press(Keys.Right);
+                Assert.Equal(x + 24, l.hero.position.X);
+
+                GameHost.SetKeys(Keys.Right);
+                while (Column(l.hero.position) < 12 || l.hero.moveCount > 0)
+                    g.Frames(1);
+                GameHost.SetKeys();
+                g.Press(Keys.Space);
+                Assert.Equal(20, Column(l.hero.position));
+                Assert.Equal(0, l.phantomsNumber);
+                g.Press(Keys.Space);
+                Assert.Equal(20, Column(l.hero.position));
+
+                GameHost.SetKeys(Keys.Right);
+                while (Column(l.hero.position) < 28 || l.hero.moveCount > 0)
+                    g.Frames(1);
+                GameHost.SetKeys();
+                g.Frames(50);
+                Assert.True(l.completed);
+                Assert.Equal("LevelCompleteScreen", g.Screen());
+            });
         }
 
         [Fact]
@@ -148,6 +186,199 @@ namespace AlterEgo.Tests
                 Assert.False(l.hero.isTeleporting);
                 Assert.Equal(Cell(3, 17) - new Vector2(0, 12), l.hero.position);
                 Assert.Equal(1, l.phantomsNumber);
+            });
+        }
+    
+        [Fact]
+        public void AStepIsBlockedOnlyByASolidBlock()
+        {
+            Empty(5, l =>
+            {
+                Put(Kind.SolidBlock, 6, 17);
+                Put(Kind.Ladder, 4, 17);
+                Step(Keys.Right);
+                Assert.Equal(5, Column(l.hero.position));
+
+                float x = l.hero.position.X;
+                Step(Keys.Left);
+                Assert.Equal(x - 24, l.hero.position.X);
+            });
+        }
+
+        [Fact]
+        public void NothingUnderfootMeansAFallUntilLanding()
+        {
+            Empty(5, l =>
+            {
+                HeroAt(5, 12);
+                Frame();
+                Assert.True(l.hero.falling);
+                Step(Keys.Down);
+                Assert.False(l.hero.falling);
+                Assert.Equal(Cell(5, 17).Y - 12, l.hero.position.Y);
+            });
+        }
+
+        [Fact]
+        public void LaddersAreClimbedUpAndDown()
+        {
+            Empty(5, l =>
+            {
+                for (int r = 12; r <= 17; r++)
+                    Put(Kind.Ladder, 5, r);
+                Step(Keys.Up, 10);
+                Assert.Equal(Cell(5, 12).Y - 12, l.hero.position.Y);
+                Assert.False(l.hero.falling);
+
+                Step(Keys.Down, 10);
+                Assert.Equal(Cell(5, 17).Y - 12, l.hero.position.Y);
+
+                Step(Keys.Right);
+                Step(Keys.Up);
+                Assert.Equal(Cell(6, 17).Y - 12, l.hero.position.Y);
+            });
+        }
+
+        [Fact]
+        public void HeroAndPhantomEachCollectTheirOwnPixelsUntilTheLevelIsComplete()
+        {
+            Empty(3, l =>
+            {
+                l.KillBlock(Cell(16, 0), GameObject.Layer.Pixels);
+                GameObject pixel = Put(Kind.Pixel, 4, 17);
+                GameObject phantomPixel = Put(Kind.PhantomPixel, 28, 17);
+                GameObject notTheHeros = Put(Kind.PhantomPixel, 5, 17);
+                GameObject notThePhantoms = Put(Kind.Pixel, 27, 17);
+                Put(Kind.PhantomPixel, 27, 17);
+
+                Step(Keys.Right);
+                Assert.True(Taken(pixel));
+                Assert.True(Taken(phantomPixel));
+                Step(Keys.Right);
+                Assert.False(Taken(notTheHeros));
+                Assert.False(Taken(notThePhantoms));
+                Step(Keys.Right, 22);
+                Assert.True(Taken(notTheHeros));
+                Assert.True(Taken(notThePhantoms));
+
+                Frames(30);
+                Assert.True(l.completed);
+                Step(Keys.Left);
+                Assert.Equal(27, Column(l.hero.position));
+            });
+        }
+
+        [Fact]
+        public void MagicPixelsFlipTheMirrorAndJumpingPixelsHop()
+        {
+            Empty(3, l =>
+            {
+                Put(Kind.MagicPixel, 4, 17);
+                Step(Keys.Right);
+                Assert.Equal(1, l.phantomType);
+                Assert.Equal(l.hero.position.X, l.hero.phantomPosition.X);
+
+                Put(Kind.SolidBlock, 31, 17);
+                GameObject jumping = Put(Kind.JumpingPixelRight, 30, 17);
+                Frames(13);
+                Assert.Equal(Cell(29, 17), jumping.position);
+            });
+        }
+
+        [Fact]
+        public void AirPixelsAreTakenOnlyDuringASwap()
+        {
+            Empty(3, l =>
+            {
+                l.phantomsNumber = 1;
+                GameObject walkedOver = Put(Kind.AirPixel, 2, 17);
+                GameObject swappedOver = Put(Kind.AirPixel, 20, 17);
+                Step(Keys.Left);
+                Step(Keys.Right);
+                Assert.False(Taken(walkedOver));
+
+                Step(Keys.Space);
+                Assert.True(Taken(swappedOver));
+                Assert.False(Taken(walkedOver));
+            });
+        }
+
+        [Fact]
+        public void WaterTheDepthsAndSkullsKill()
+        {
+            Empty(5, l =>
+            {
+                l.KillBlock(Cell(6, 18), GameObject.Layer.Blocks);
+                l.KillBlock(Cell(6, 19), GameObject.Layer.Blocks);
+                Put(Kind.Water, 6, 18);
+                Put(Kind.Water, 6, 19);
+                Put(Kind.SolidBlock, 6, 20);
+                Step(Keys.Right);
+                Assert.True(l.hero.dead);
+            });
+            Empty(5, l =>
+            {
+                HeroAt(5, 21);
+                Frame();
+                Assert.True(l.hero.dead);
+            });
+            Empty(5, l =>
+            {
+                Put(Kind.Enemy2Left, 7, 17);
+                Frames(20);
+                Assert.False(l.hero.dead);
+                Put(Kind.Enemy1Left, 8, 17);
+                Frames(20);
+                Assert.True(l.hero.dead);
+            });
+            Empty(5, l =>
+            {
+                Put(Kind.Enemy1Up, 27, 17);
+                Frames(20);
+                Assert.False(l.hero.dead);
+                Put(Kind.Enemy2Down, 27, 17);
+                Frame();
+                Assert.True(l.hero.dead);
+            });
+        }
+
+        [Fact]
+        public void ABridgeWalkedOnFallsAway()
+        {
+            Empty(4, l =>
+            {
+                l.KillBlock(Cell(5, 18), GameObject.Layer.Blocks);
+                Put(Kind.Bridge, 5, 18);
+                Step(Keys.Right);
+                Assert.Equal(Kind.Bridge, l.GetBlockAtPos(Cell(5, 18)));
+
+                Step(Keys.Right);
+                Frames(30);
+                Assert.Equal(Kind.Null, l.GetBlockAtPos(Cell(5, 18)));
+                Assert.False(l.hero.dead);
+            });
+        }
+
+        [Fact]
+        public void PhantomBlocksAndLaddersActOnThePhantom()
+        {
+            Empty(5, l =>
+            {
+                l.KillBlock(Cell(6, 18), GameObject.Layer.Blocks);
+                l.KillBlock(Cell(26, 18), GameObject.Layer.Blocks);
+                Put(Kind.PhantomBlock, 26, 18);
+                Step(Keys.Right);
+                Assert.Equal(6, Column(l.hero.position));
+                Assert.False(l.hero.falling);
+
+                Put(Kind.PhantomBlock, 25, 17);
+                Step(Keys.Right);
+                Assert.Equal(6, Column(l.hero.position));
+
+                for (int r = 14; r <= 17; r++)
+                    Put(Kind.PhantomLadder, 26, r);
+                Step(Keys.Up, 3);
+                Assert.Equal(Cell(6, 14).Y - 12, l.hero.position.Y);
             });
         }
     }
