@@ -99,6 +99,13 @@ namespace AlterEgo.Tests
             return go;
         }
 
+        /// <summary>Puts a block of that kind in place of the floor's block in cell (c, r).</summary>
+        static void Replace(Kind kind, int c, int r)
+        {
+            level.KillBlock(Cell(c, r), GameObject.Layer.Blocks);
+            Put(kind, c, r);
+        }
+
         static bool Taken(GameObject pixel)
         {
             return pixel.dead_time >= 0;
@@ -308,9 +315,7 @@ namespace AlterEgo.Tests
         {
             Empty(5, l =>
             {
-                l.KillBlock(Cell(6, 18), GameObject.Layer.Blocks);
-                l.KillBlock(Cell(6, 19), GameObject.Layer.Blocks);
-                Put(Kind.Water, 6, 18);
+                Replace(Kind.Water, 6, 18);
                 Put(Kind.Water, 6, 19);
                 Put(Kind.SolidBlock, 6, 20);
                 Step(Keys.Right);
@@ -347,8 +352,7 @@ namespace AlterEgo.Tests
         {
             Empty(4, l =>
             {
-                l.KillBlock(Cell(5, 18), GameObject.Layer.Blocks);
-                Put(Kind.Bridge, 5, 18);
+                Replace(Kind.Bridge, 5, 18);
                 Step(Keys.Right);
                 Assert.Equal(Kind.Bridge, l.GetBlockAtPos(Cell(5, 18)));
 
@@ -365,8 +369,7 @@ namespace AlterEgo.Tests
             Empty(5, l =>
             {
                 l.KillBlock(Cell(6, 18), GameObject.Layer.Blocks);
-                l.KillBlock(Cell(26, 18), GameObject.Layer.Blocks);
-                Put(Kind.PhantomBlock, 26, 18);
+                Replace(Kind.PhantomBlock, 26, 18);
                 Step(Keys.Right);
                 Assert.Equal(6, Column(l.hero.position));
                 Assert.False(l.hero.falling);
