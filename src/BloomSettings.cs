@@ -22,15 +22,15 @@ namespace AlterEgoBradeRioWP7
         public static BloomSettings[] PresetSettings =
         {
             //                threshold  blur  bloom  base
-            new BloomSettings(0.25f,     4,    1.25f, 1),     //default
-            new BloomSettings(0,         3,    1,     1),     //soft
-            new BloomSettings(0.5f,      8,    2,     1),     //desaturated
-            new BloomSettings(0.25f,     4,    2,     1),     //saturated
-            new BloomSettings(0,         2,    1,     0.1f),  //blurry
-            new BloomSettings(0,         2,    2,     0.1f),  //subtle
-            new BloomSettings(0.5f,      2,    1,     1),     //bright only
+            new BloomSettings(0.25f,     4,    1.25f, 1),     //the usual glow
+            new BloomSettings(0,         3,    1,     1),     //everything glows
+            new BloomSettings(0.5f,      8,    2,     1),     //wide glow of the bright half
+            new BloomSettings(0.25f,     4,    2,     1),     //strong glow
+            new BloomSettings(0,         2,    1,     0.1f),  //glow over a dimmed scene
+            new BloomSettings(0,         2,    2,     0.1f),  //strong glow over a dimmed scene
+            new BloomSettings(0.5f,      2,    1,     1),     //tight glow of the bright half
             new BloomSettings(0.75f,     3,    1.5f,  1),     //lights only
-            new BloomSettings(0.6f,      3,    1,     1),     //game: menus and lamps
+            new BloomSettings(0.6f,      3,    1,     1),     //the game's: white menus and lamps
         };
     }
 }
