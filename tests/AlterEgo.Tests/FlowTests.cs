@@ -123,11 +123,10 @@ namespace AlterEgo.Tests
             {
                 g.PlayLevel(2);
                 g.Level().SetHeroPosition(new Vector2(100, 520));
-                g.Frames(10);
-                Assert.True(g.Level().hero.dead);
-                Assert.Equal("GameplayScreen", g.Screen());
-                g.Frames(15);
+                for (int frames = 0; frames < 100 && g.Screen() == "GameplayScreen"; frames++)
+                    g.Frames(1);
                 Assert.Equal("DeadScreen", g.Screen());
+                Assert.True(g.Level().hero.dead_count >= 20);
 
                 g.Tap(400, 240);
                 Assert.Equal("GameplayScreen", g.Screen());

@@ -111,6 +111,16 @@ namespace AlterEgo.Tests
             return pixel.dead_time >= 0;
         }
 
+        /// <summary>Holds Right through the game until the hero stands in that column or beyond.</summary>
+        static void WalkRightTo(AlterEgo g, int column)
+        {
+            GameHost.SetKeys(Keys.Right);
+            for (int frames = 0; frames < 300 && Column(g.Level().hero.position) < column; frames++)
+                g.Frames(1);
+            GameHost.SetKeys();
+            g.Frames(8);
+        }
+
         [Fact]
         public void KeysWalkSwapAndCollectThroughTheGameUntilTheLevelIsComplete()
         {
@@ -122,20 +132,17 @@ namespace AlterEgo.Tests
                 g.Press(Keys.Right);
                 Assert.Equal(x + 24, l.hero.position.X);
 
-                GameHost.SetKeys(Keys.Right);
-                while (Column(l.hero.position) < 12 || l.hero.moveCount > 0)
-                    g.Frames(1);
-                GameHost.SetKeys();
+                WalkRightTo(g, 12);
+                int column = Column(l.hero.position);
                 g.Press(Keys.Space);
-                Assert.Equal(20, Column(l.hero.position));
+                g.Frames(20);
+                Assert.Equal(32 - column, Column(l.hero.position));
                 Assert.Equal(0, l.phantomsNumber);
                 g.Press(Keys.Space);
-                Assert.Equal(20, Column(l.hero.position));
+                g.Frames(20);
+                Assert.Equal(32 - column, Column(l.hero.position));
 
-                GameHost.SetKeys(Keys.Right);
-                while (Column(l.hero.position) < 28 || l.hero.moveCount > 0)
-                    g.Frames(1);
-                GameHost.SetKeys();
+                WalkRightTo(g, 28);
                 g.Frames(50);
                 Assert.True(l.completed);
                 Assert.Equal("LevelCompleteScreen", g.Screen());

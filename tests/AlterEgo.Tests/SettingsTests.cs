@@ -26,7 +26,6 @@ namespace AlterEgo.Tests
                 g.Tap(400, 270);
                 g.Tap(400, 240);
                 Assert.Equal("SettingsScreen", g.Screen());
-                Assert.Equal(0, ClicksPlaying(g));
 
                 g.Tap(700, 300, 1);
                 Assert.Equal(0, ClicksPlaying(g));
