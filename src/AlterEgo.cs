@@ -356,9 +356,6 @@ namespace AlterEgo
                 level.userMusicPlaying = true;
             }
 
-            //never resume the last session on start
-            badExit = false;
-
             if (badExit && lastPlayedLevel > 0)
             {
                 firstStarted = false;
