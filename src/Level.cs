@@ -475,7 +475,7 @@ namespace AlterEgo
 
                     if (go.velocity.Y != 0)
                     {
-                        if (go.kind == GameObject.GameObjectKind.Enemy1Down || go.kind == GameObject.GameObjectKind.Enemy1Up)
+                        if (go.kind == GameObject.GameObjectKind.Enemy1Down || go.kind == GameObject.GameObjectKind.Enemy1Up || go.kind == GameObject.GameObjectKind.Enemy2Down || go.kind == GameObject.GameObjectKind.Enemy2Up)
                         {
                             if (GetBlockAtPos(go.position + new Vector2(0, 36 * (go.velocity.Y / Math.Abs(go.velocity.Y)))) != GameObject.GameObjectKind.SolidBlock &&
                                     GetBlockAtPos(go.position + new Vector2(0, 36 * (go.velocity.Y / Math.Abs(go.velocity.Y)))) != GameObject.GameObjectKind.Bridge)

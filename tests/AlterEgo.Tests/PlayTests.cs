@@ -355,6 +355,23 @@ namespace AlterEgo.Tests
         }
 
         [Fact]
+        public void AnEnemy2UpClimbsAndTurnsBackAtASolidBlock()
+        {
+            Empty(5, l =>
+            {
+                Put(Kind.SolidBlock, 20, 14);
+                GameObject skull = Put(Kind.Enemy2Up, 20, 17);
+                for (int i = 0; i < 8; i++)
+                    l.UpdateEnemys(time);
+                Assert.Equal(Cell(20, 16) - new Vector2(0, 12), skull.position);
+
+                for (int i = 0; i < 9; i++)
+                    l.UpdateEnemys(time);
+                Assert.Equal(Cell(20, 17) - new Vector2(0, 12), skull.position);
+            });
+        }
+
+        [Fact]
         public void ABridgeWalkedOnFallsAway()
         {
             Empty(4, l =>
