@@ -454,6 +454,10 @@ namespace AlterEgo
                 {
                     InitFade();
                     currentScreen = ScreenType.MainMenuScreen;
+                    if (maxLevel <= level.levelNumber)
+                    {
+                        maxLevel = level.levelNumber + 1; //one level shift
+                    }
                     level.LoadLevel(0);
                     SaveSettings(false);
                 }

@@ -185,6 +185,19 @@ namespace AlterEgo.Tests
                 g.Tap(400, 330);
                 Assert.Equal("SelectLevelScreen", g.Screen());
                 Assert.Equal(0, g.Level().levelNumber);
+
+                //Esc on the complete screen keeps the progress too
+                GameHost.Set(g, "maxLevel", 1);
+                g.PlayLevel(6);
+                g.Level().completed = true;
+                g.Frames(35);
+                g.Press(Keys.Escape);
+                Assert.Equal("MainMenuScreen", g.Screen());
+                using (BinaryReader save = new BinaryReader(Store.OpenFile("gamesave.sav", FileMode.Open)))
+                {
+                    save.ReadBytes(5);
+                    Assert.Equal(7, save.ReadInt32());
+                }
             });
         }
 
