@@ -113,9 +113,9 @@ namespace AlterEgo
                     {
                         if (state != MediaState.Playing)
                         {
-                            // A paused song is resumed from where it stopped rather than restarted
-                            // from its beginning.
-                            if (state == MediaState.Paused)
+                            // A paused currentSong is resumed from where it stopped rather than
+                            // restarted from its beginning; any other paused track is replaced.
+                            if (state == MediaState.Paused && activeSong == currentSong)
                             {
                                 // Если проигрывание стоит на паузе, то возобновим (resume) музыку
                                 ResumeSongSafe();
