@@ -142,9 +142,9 @@ namespace AlterEgo
                 if (moveDir != dir)
                 {
                     SetAnimation(heroAnimation.OnLadderMove);
-                    // A climb started from rest keeps the earlier preLadderDir rather than
-                    // overwriting it with Stop.
-                    if (moveDir != heroDir.Stop)
+                    // A climb started from rest or reversed on the ladder keeps the earlier
+                    // preLadderDir rather than overwriting it with Stop or Up.
+                    if (moveDir != heroDir.Stop && moveDir != heroDir.Up)
                         preLadderDir = moveDir;
                 }
                 velocity.X = 0;
@@ -157,7 +157,7 @@ namespace AlterEgo
                 if (moveDir != dir)
                 {
                     SetAnimation(heroAnimation.OnLadderMove);
-                    if (moveDir != heroDir.Stop)
+                    if (moveDir != heroDir.Stop && moveDir != heroDir.Down)
                         preLadderDir = moveDir;
                 }
                 velocity.X = 0;
