@@ -418,7 +418,7 @@ namespace AlterEgo
                 GameObject go = levelEnemys[i];
 
                 Vector2 vecti = (hero.position - go.position);
-                if (vecti.Length() < 18 && !hero.dead && (int)go.kind < 18)
+                if (vecti.Length() < 18 && !hero.dead && go.kind < GameObject.GameObjectKind.Enemy2Left)
                 {
                     PhoneVibrate(TimeSpan.FromMilliseconds(100.0));
                     hero.dead = true;
@@ -426,7 +426,7 @@ namespace AlterEgo
                     deadSound.Play(soundVolume, 0f, 0f);
                 }
 
-                if ((hero.phantomPosition - go.position).Length() < 18 && !hero.dead && (int)go.kind >= 18)
+                if ((hero.phantomPosition - go.position).Length() < 18 && !hero.dead && go.kind >= GameObject.GameObjectKind.Enemy2Left)
                 {
                     PhoneVibrate(TimeSpan.FromMilliseconds(100.0));
                     hero.dead = true;
