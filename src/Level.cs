@@ -261,7 +261,7 @@ namespace AlterEgo
             return false;
         }
 
-        public bool GetLandAtPos2(Vector2 position)
+        public bool GetSolidLandAtPos(Vector2 position)
         {
             foreach (GameObject go in levelBlocks)
             {
@@ -721,7 +721,7 @@ namespace AlterEgo
                         if (keyState.IsKeyDown(Keys.Down) || (VirtualThumbsticks.LeftThumbstick.Y > sensVer && Math.Abs(VirtualThumbsticks.LeftThumbstick.Y) > Math.Abs(VirtualThumbsticks.LeftThumbstick.X)))
                         {
                             if (hero.onLadder &&
-                                !GetLandAtPos2(hero.position + new Vector2(0, 36)) &&
+                                !GetSolidLandAtPos(hero.position + new Vector2(0, 36)) &&
                                 (GetBlockAtPos(hero.phantomPosition + new Vector2(0, 36)) != GameObject.GameObjectKind.PhantomBlock))
                             {
                                 hero.Move(Hero.heroDir.Down);
