@@ -367,7 +367,7 @@ namespace AlterEgo
             guidePaused = false;
 
             //ask about the music when the user's music is playing
-            if (!Microsoft.Xna.Framework.Media.MediaPlayer.GameHasControl)
+            if (!MediaPlayer.GameHasControl)
             {
                 MusicManagerPromptGameHasControl(this, EventArgs.Empty); 
                 guidePaused = true;
@@ -560,8 +560,6 @@ namespace AlterEgo
             while (TouchPanel.IsGestureAvailable)
             {
                 GestureSample gs = TouchPanel.ReadGesture();
-
-                Rectangle touchRectangle = new Rectangle((int)gs.Position.X - 2, (int)gs.Position.Y - 2, 4, 4);
 
                 ProcessMenu(gs.Position);                
             }
