@@ -753,7 +753,7 @@ namespace AlterEgo
             {
                 for (int j = 1; j <= columns; j++)
                 {
-                    numToShow = i * 10 + j;
+                    numToShow = i * columns + j;
                     if (numToShow < 10)
                     {
                         textToShow = "0" + numToShow.ToString();
@@ -763,7 +763,7 @@ namespace AlterEgo
                         textToShow = numToShow.ToString();
                     }
 
-                    selectLevelMenu.AddButton(new MenuButton(new Vector2(-25 + 78 * j, 100 + i * 80), textToShow, menuFont, i * 10 + j));
+                    selectLevelMenu.AddButton(new MenuButton(new Vector2(-25 + 78 * j, 100 + i * 80), textToShow, menuFont, numToShow));
 
                     if (numToShow > maxLevel)
                     {
