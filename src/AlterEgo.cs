@@ -1271,12 +1271,12 @@ namespace AlterEgo
             if (currentScreen == ScreenType.BuyNowScreen)
             {
 
-                DrawShadowString2(new Vector2(20, 120), "Buy Now", Color.Gold);
+                DrawFixedShadowString(new Vector2(20, 120), "Buy Now", Color.Gold);
 
-                DrawShadowString2(new Vector2(20, 180), "When you unlock the full game...", Color.White);
-                DrawShadowString2(new Vector2(20, 210), "You will be able to play all 4 worlds", Color.White);
-                DrawShadowString2(new Vector2(20, 240), "There are over 40 brainstorming levels", Color.White);
-                DrawShadowString2(new Vector2(20, 270), "More Features, more Skulls, more Fun...", Color.White);
+                DrawFixedShadowString(new Vector2(20, 180), "When you unlock the full game...", Color.White);
+                DrawFixedShadowString(new Vector2(20, 210), "You will be able to play all 4 worlds", Color.White);
+                DrawFixedShadowString(new Vector2(20, 240), "There are over 40 brainstorming levels", Color.White);
+                DrawFixedShadowString(new Vector2(20, 270), "More Features, more Skulls, more Fun...", Color.White);
 
                 spriteBatch.Draw(trialScreens[0], new Vector2(560, 40), Color.White);
                 spriteBatch.Draw(trialScreens[1], new Vector2(560, 180), Color.White);
@@ -1384,7 +1384,7 @@ namespace AlterEgo
             }
         }
 
-        void DrawShadowString2(Vector2 position, string text, Color color)
+        void DrawFixedShadowString(Vector2 position, string text, Color color)
         {
             spriteBatch.DrawString(
                             menuFont,
@@ -1424,7 +1424,7 @@ namespace AlterEgo
                                  loadingScreen, Vector2.Zero, Color.White
                                 );
 
-                DrawShadowString2(
+                DrawFixedShadowString(
                                     new Vector2(660, 430 + (float)Math.Cos(mainCount)), "loading...", Color.White
                                   );
 
