@@ -31,26 +31,26 @@ namespace AlterEgo
         /// </summary>
         public void Draw(SpriteBatch spriteBatch, Vector2 position, int cellNum)
         {
-            int line, echelon;
+            int line, column;
 
             line = cellNum / cellsCount;                 // ПРИМЕЧАНИЕ: Строка - целочисленная часть, остаток - прибавка к Ленте
-            echelon = cellNum % cellsCount;
+            column = cellNum % cellsCount;
 
             spriteBatch.Draw(ssTexture,
                  new Rectangle((int)position.X - cellWidth / 2, (int)position.Y - cellHeight / 2, cellWidth, cellHeight),
-                     new Rectangle(echelon * cellWidth, line * cellHeight, cellWidth, cellHeight), Color.White);
+                     new Rectangle(column * cellWidth, line * cellHeight, cellWidth, cellHeight), Color.White);
         }
 
         public void Draw(SpriteBatch spriteBatch, Vector2 position, int cellNum, float alpha)
         {
-            int line, echelon;
+            int line, column;
 
             line = cellNum / cellsCount;                 // ПРИМЕЧАНИЕ: Строка - целочисленная часть, остаток - прибавка к Ленте
-            echelon = cellNum % cellsCount;
+            column = cellNum % cellsCount;
 
             spriteBatch.Draw(ssTexture,
                  new Rectangle((int)position.X - cellWidth / 2, (int)position.Y - cellHeight / 2, cellWidth, cellHeight),
-                     new Rectangle(echelon * cellWidth, line * cellHeight, cellWidth, cellHeight), new Color(1f, 1f, 1f, alpha));
+                     new Rectangle(column * cellWidth, line * cellHeight, cellWidth, cellHeight), new Color(1f, 1f, 1f, alpha));
         }
     }
 }
