@@ -31,7 +31,6 @@ namespace AlterEgo
             animated = false;
             this.kind = kind;
             this.ssPreset = ssPreset;
-            this.kind = kind;
             numInSs = numIn;
             this.layer = layer;
         }
@@ -43,7 +42,6 @@ namespace AlterEgo
             this.animSpeed = animSpeed;
             this.kind = kind;
             this.ssPreset = ssPreset;
-            this.kind = kind;
             numInSs = numIn;
             this.layer = layer;
         }
