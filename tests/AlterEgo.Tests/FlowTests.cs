@@ -16,6 +16,14 @@ namespace AlterEgo.Tests
             get { return IsolatedStorageFile.GetMachineStoreForAssembly(); }
         }
 
+        /// <summary>gamesave.sav read from maxLevel on, past the four settings and badExit.</summary>
+        static BinaryReader SavedLevels()
+        {
+            BinaryReader save = new BinaryReader(Store.OpenFile("gamesave.sav", FileMode.Open));
+            save.ReadBytes(5);
+            return save;
+        }
+
         [Fact]
         public void MainMenuExitAndEscSaveAndQuit()
         {
@@ -161,9 +169,8 @@ namespace AlterEgo.Tests
                 Assert.Equal("GameplayScreen", g.Screen());
                 Assert.Equal(40, g.Level().levelNumber);
                 Assert.Equal(40, GameHost.Get<int>(g, "maxLevel"));
-                using (BinaryReader save = new BinaryReader(Store.OpenFile("gamesave.sav", FileMode.Open)))
+                using (BinaryReader save = SavedLevels())
                 {
-                    save.ReadBytes(5);
                     Assert.Equal(40, save.ReadInt32());
                     Assert.Equal(40, save.ReadInt32());
                 }
@@ -193,9 +200,8 @@ namespace AlterEgo.Tests
                 g.Frames(35);
                 g.Press(Keys.Escape);
                 Assert.Equal("MainMenuScreen", g.Screen());
-                using (BinaryReader save = new BinaryReader(Store.OpenFile("gamesave.sav", FileMode.Open)))
+                using (BinaryReader save = SavedLevels())
                 {
-                    save.ReadBytes(5);
                     Assert.Equal(7, save.ReadInt32());
                 }
             });
